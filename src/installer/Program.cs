@@ -65,7 +65,6 @@ class Program
             using var folderDialog = new FolderBrowserDialog
             {
                 Description = "Select the SteamVR installation folder",
-                UseDescriptionForTitle = true,
                 ShowNewFolderButton = false
             };
             if (folderDialog.ShowDialog() == DialogResult.OK)
