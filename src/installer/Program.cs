@@ -129,14 +129,14 @@ class Program
         {
             foreach (var file in Directory.GetFiles(sourceFolder, "*", SearchOption.AllDirectories))
             {
-                var relativePath = file.Replace(sourceFolder, driverFolderPath);
+                var destinationPath = file.Replace(sourceFolder, driverFolderPath);
                 var fileName = Path.GetFileName(file);
-                var directory = relativePath.Substring(0, relativePath.LastIndexOf(Path.DirectorySeparatorChar));
+                var directory = destinationPath.Substring(0, destinationPath.LastIndexOf(Path.DirectorySeparatorChar));
                 if (!Directory.Exists(directory))
                 {
                     Directory.CreateDirectory(directory);
                 }
-                File.Copy(file, relativePath, true);
+                File.Copy(file, destinationPath, true);
                 Console.WriteLine("File copied: " + fileName);
             }
         }
