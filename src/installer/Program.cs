@@ -47,7 +47,7 @@ class Program
             Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)
         })
         {
-            var path = Path.Combine([programFilesPath, "Steam", "steamapps", "common", "SteamVR", "drivers"]);
+            var path = Path.Combine(programFilesPath, "Steam", "steamapps", "common", "SteamVR", "drivers");
             if (Directory.Exists(path))
             {
                 steamVrFolder = path;
