@@ -37,7 +37,7 @@ class Program
         Console.WriteLine("Welcome to WonderFitter M9!");
 
         // Installation logic
-        string steamVrFolder = "";
+        string steamVrDriverFolder = "";
         var found = false;
 
         // Look for the SteamVR driver folder in the default Steam locations
@@ -50,9 +50,9 @@ class Program
             var path = Path.Combine(programFilesPath, "Steam", "steamapps", "common", "SteamVR", "drivers");
             if (Directory.Exists(path))
             {
-                steamVrFolder = path;
+                steamVrDriverFolder = path;
                 found = true;
-                Console.WriteLine("SteamVR driver folder found at: " + steamVrFolder);
+                Console.WriteLine("SteamVR driver folder found at: " + steamVrDriverFolder);
                 break;
             }
         }
@@ -72,8 +72,8 @@ class Program
                 Console.WriteLine("Selected folder: " + selectedPath);
                 if (Directory.Exists(Path.Combine(selectedPath, "drivers")))
                 {
-                    steamVrFolder = Path.Combine(selectedPath, "drivers");
-                    Console.WriteLine("SteamVR driver folder found at: " + steamVrFolder);
+                    steamVrDriverFolder = Path.Combine(selectedPath, "drivers");
+                    Console.WriteLine("SteamVR driver folder found at: " + steamVrDriverFolder);
                 }
                 else
                 {
@@ -91,7 +91,7 @@ class Program
         }
 
         // Check if there is an existing driver folder
-        var driverFolderPath = Path.Combine(steamVrFolder, driverFolderName);
+        var driverFolderPath = Path.Combine(steamVrDriverFolder, driverFolderName);
         if (Directory.Exists(driverFolderPath))
         {
             Console.WriteLine("WonderFitter driver folder already exists at: " + driverFolderPath);
